@@ -80,7 +80,7 @@ namespace Starter
         {
             const string FILE_PATH = "npen.dat";
             Elbenor.Crypto crypto = new Elbenor.Crypto(key);
-            byte[] buf = crypto.GetMemoryStream(FILE_PATH, Elbenor.CryptoAction.ACTION_DECRYPT);
+            byte[] buf = crypto.GetMemoryStream(FILE_PATH, Elbenor.CryptoAction.Decrypt);
             Assembly result = AppDomain.CurrentDomain.Load(buf);
             return result;
 
