@@ -42,7 +42,7 @@ namespace Starter
 
             // Outside the try, so a failure to read, decrypt or load the data file reaches the
             // unhandled exception handler and leaves the unlock key as it is.
-            asm = GetAssembly("YOUR-ASSEMBLY-KEY");
+            asm = GetAssembly("1GGJT-T41GY-Y14X7-7RYTH-YJXB7-UJLYEUL");
 
             object form;
 
