@@ -63,9 +63,7 @@ namespace Logging
             get
             {
                 Common.CheckApplicationVersionPath();
-                string path;
-                path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Common.ApplicationVersionPath);
-                return path;
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Common.ApplicationVersionPath);
             }
         }
 
@@ -75,9 +73,7 @@ namespace Logging
             get
             {
                 Common.CheckApplicationVersionPath();
-                string path;
-                path = Path.Combine(AppDataFolder, "Log");
-                return path;
+                return Path.Combine(AppDataFolder, "Log");
             }
         }
 
