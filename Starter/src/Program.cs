@@ -24,8 +24,7 @@ namespace Starter
             Application.SetCompatibleTextRenderingDefault(false);
 
             // Add the event handler for handling UI thread exceptions to the event.
-            Application.ThreadException += new
-                    System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
+            Application.ThreadException += Application_ThreadException;
 
             // Add the event handler for handling non-UI thread exceptions to the event. 
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
@@ -54,7 +53,7 @@ namespace Starter
                 object[] args = new object[] { };
                 form = mainForm.InvokeMember(
                            null
-                         , BindingFlags.Instance | BindingFlags.Public | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly | BindingFlags.CreateInstance
+                         , BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly | BindingFlags.CreateInstance
                          , null
                          , null
                          , args
@@ -81,8 +80,7 @@ namespace Starter
             const string FILE_PATH = "npen.dat";
             Elbenor.Crypto crypto = new Elbenor.Crypto(key);
             byte[] buf = crypto.GetMemoryStream(FILE_PATH, Elbenor.CryptoAction.Decrypt);
-            Assembly result = AppDomain.CurrentDomain.Load(buf);
-            return result;
+            return AppDomain.CurrentDomain.Load(buf);
 
         }
 
